@@ -1,0 +1,12 @@
+/*
+ * Empty controller type that Framework.Init constructs.
+ */
+namespace Base
+{
+    public class Controller
+    {
+        public Controller()
+        {
+        }
+    }
+}
