@@ -1,4 +1,3 @@
-using Core;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +10,7 @@ namespace Base
 	{
         public static List<List<string>> ReadCSVCache(string fileName)
         {
-            var dataBytes = ScriptImpl.ReadScriptFile(fileName);
+            var dataBytes = Core.ScriptImpl.ReadScriptFile(fileName);
 			string content = Encoding.UTF8.GetString(dataBytes);
 
 			List<List<string>> mCSV = new List<List<string>>();

@@ -1,5 +1,4 @@
 using System;
-using LAsyncResult;
 using UnityEngine;
 
 namespace Base

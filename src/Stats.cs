@@ -3,7 +3,6 @@ using UnityEngine.Profiling;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Core;
 
 using UObject = UnityEngine.Object;
 
