@@ -29,7 +29,7 @@ namespace Base
 
         public void CreateListener(GameObject bindGo)
         {
-            DefaultBindGo.AddComponent<AudioListener>();
+            ((bindGo == null) ? DefaultBindGo : bindGo).AddComponent<AudioListener>();
         }
 
         /// <summary>

@@ -97,6 +97,8 @@ namespace UnityEngine
             return c;
         }
 
+        public T GetComponent<T>() where T : Component => _components.Find(c => c is T) as T;
+
         internal void Attach(Component c)
         {
             c.gameObject = this;

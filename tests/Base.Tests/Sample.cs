@@ -34,6 +34,7 @@ namespace Base.Tests
             Write("asset/shared", Bundle(("shared_mat.txt", "mat")));
             Write("asset/base", Bundle(("base_tex.txt", "tex")));
             Write("asset/scenes/town", Bundle(("town.unity", "")));
+            Write("asset/scenes/cave", Bundle(("cave.unity", "")));
             File.WriteAllText(Path.Combine(Root, "Assets", "Resources", "sounds", "click.wav"), "");
             File.WriteAllText(Path.Combine(Root, "Assets", "Resources", "enemy.prefab"), "");
         }
