@@ -27,5 +27,20 @@ namespace Base.Tests
             Assert.Null(Core.AssetMgr.GetAssetDependencies("ui/hero"));
             Assert.Equal("print('main')", Encoding.UTF8.GetString(Core.ScriptImpl.ReadScriptFile("ui/main.lua")));
         }
+
+        [Fact]
+        public void RepeatedInitReusesTheHoldersAndWithoutScriptImplCompletesAtOnce()
+        {
+            var root = Sample.Start(async: false);
+            var holder = Core.PoolMgr.PoolHolder;
+            var kept = Core.ScriptImpl;
+            Core.ScriptImpl = null;
+            int completed = 0;
+            Core.Init(new CoreSetting { RootObject = root }, () => completed++);
+            Core.ScriptImpl = kept;
+
+            Assert.Equal(1, completed);
+            Assert.Same(holder, Core.PoolMgr.PoolHolder);
+        }
     }
 }
