@@ -54,7 +54,6 @@ namespace UnityEngine
         Portrait,
         PortraitUpsideDown,
         LandscapeLeft,
-        LandscapeRight,
     }
 
     public static class Screen

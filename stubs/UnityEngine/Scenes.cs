@@ -25,8 +25,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene { name = _loaded.Count > 0 ? _loaded[0] : "" };
 
-        public static Scene GetSceneAt(int index) => new Scene { name = _loaded[index] };
-
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
