@@ -136,9 +136,6 @@ namespace UnityEngine
 
         public void Unload(bool unloadAllLoadedObjects)
         {
-            if (unloadAllLoadedObjects)
-                foreach (Object asset in _assets.Values)
-                    Destroy(asset);
             _destroyed = true;
         }
     }

@@ -51,24 +51,13 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) => Destroy(obj);
 
-        /// <summary>A copy of a GameObject with copies of its components and children, under parent.</summary>
+        /// <summary>A copy of a GameObject (its name and active state), under parent.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            var copy = Clone((GameObject)(Object)original, original.name + "(Clone)");
+            var copy = new GameObject(original.name + "(Clone)");
+            copy._active = ((GameObject)(Object)original)._active;
             copy.transform.parent = parent;
             return (T)(Object)copy;
-        }
-
-        private static GameObject Clone(GameObject original, string name)
-        {
-            var copy = new GameObject(name);
-            copy._active = original._active;
-            foreach (Component c in original._components)
-                if (!(c is Transform))
-                    copy.Attach(c.CloneFor(copy));
-            foreach (Transform child in original.transform._children)
-                Clone(child.gameObject, child.gameObject.name).transform.parent = copy.transform;
-            return copy;
         }
     }
 
@@ -113,15 +102,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-
-        internal Component CloneFor(GameObject go)
-        {
-            var copy = (Component)MemberwiseClone();
-            copy._destroyed = false;
-            if (copy is MonoBehaviour mb)
-                mb._started = false;
-            return copy;
-        }
     }
 
     public class Behaviour : Component
