@@ -29,7 +29,7 @@ namespace Base{
 
         /// <summary>
         /// Copy of the map's keys, rebuilt on every register and unregister; it stays null until
-        /// the first registration, which is why Update checks it.
+        /// the first registration, which is why Update and StartRequest check it.
         /// </summary>
         private List<int> _adsMapKeys;
 
@@ -88,7 +88,7 @@ namespace Base{
         public void StartRequest(){
             // Walks the key snapshot, calling StartRequest on every registered provider in the
             // order the keys were copied.
-            for(int i=0;i<_adsMapKeys.Count;i++){
+            for(int i=0;_adsMapKeys!=null && i<_adsMapKeys.Count;i++){
                 _adsMap[_adsMapKeys[i]].StartRequest();
             }
         }

@@ -73,6 +73,12 @@ namespace Base
                         // This task was the download's state and is passed on as the create task's
                         // state, so that callback can reach OnDependBundleCreated.
                         var task = lwr.AsyncState as LoadBundleSceneTask;
+                        // A failed dependency download is logged and skipped; the scene still loads.
+                        if (lwr.Www == null)
+                        {
+                            Debug.LogError("[LoadBundleSceneTask] failed ! \t" + lwr.Id);
+                            return;
+                        }
                         var encryptedData = lwr.Www.bytes;
                         CreateBundleFromMemoryTask createBundleTask = new CreateBundleFromMemoryTask(lwr.Id, encryptedData, (CreateBundleResult cbr) =>
                         {
@@ -92,6 +98,13 @@ namespace Base
             LoadWWWTask loadBundleTask2 = new LoadWWWTask(_assetName, url2, (LoadWWWResult lwr) =>
             {
                 var task = lwr.AsyncState as LoadBundleSceneTask;
+                // A failed download ends the task through OnMainBundleCreated(null).
+                if (lwr.Www == null)
+                {
+                    Debug.LogError("[LoadBundleSceneTask] failed ! \t" + _assetName);
+                    OnMainBundleCreated(null);
+                    return;
+                }
                 var encryptedData = lwr.Www.bytes;
                 CreateBundleFromMemoryTask createBundleTask = new CreateBundleFromMemoryTask(lwr.Id, encryptedData, (CreateBundleResult cbr) =>
                 {
@@ -111,7 +124,9 @@ namespace Base
 
         public override void Stop()
         {
-            // Unloads any bundles created so far without destroying what was loaded from them.
+            // Stops the pending downloads and creations, then unloads any bundles created so far
+            // without destroying what was loaded from them.
+            _taskMgr.Stop();
             UnloadAllBunldes();
 
             _request = null;
@@ -164,6 +179,24 @@ namespace Base
             _mainBundle = ab;
             // Creating the bundle counts as the first 90 percent; the scene load fills the rest.
             Request.Progress = 0.9f;
+
+            if (_mainBundle == null)
+            {
+                // A null bundle finishes the task at once with ResponseCode 1, and it unloads any
+                // dependency bundles already created.
+                Debug.LogError("AssetPath : " + AssetPath + " \t OnMainBundleCreated ab == nil");
+                Request.Progress = 1.0f;
+                Request.IsDone = true;
+
+                if (_callback != null)
+                {
+                    _result.ResponseCode = 1;
+                    _callback(_result);
+                }
+
+                UnloadAllBunldes();
+                return;
+            }
 
             LoadSceneMode sceneMode = _additive ? LoadSceneMode.Additive : LoadSceneMode.Single;
             // Loading by name works here because the bundle holding the scene is already loaded.

@@ -85,6 +85,13 @@ namespace Base
                         // This task was passed as the download's state and is passed on as the
                         // create task's state, so that callback can reach OnDependBundleCreated.
                         var task = lwr.AsyncState as LoadBundleTask;
+                        // A failed dependency download is logged and skipped; the main asset still
+                        // loads.
+                        if (lwr.Www == null)
+                        {
+                            Debug.LogError("[LoadBundleTask] failed ! \t" + lwr.Id);
+                            return;
+                        }
                         var encryptedData = lwr.Www.bytes;
                         var createBundleTask = new CreateBundleFromMemoryTask(lwr.Id, encryptedData, (CreateBundleResult cbr) =>
                         {
@@ -132,8 +139,9 @@ namespace Base
 
         public override void Stop()
         {
-            // Releases any bundles created so far; Unload(false) leaves objects already loaded
-            // from them alive.
+            // Stops the pending downloads and creations, then releases any bundles created so far;
+            // Unload(false) leaves objects already loaded from them alive.
+            _taskMgr.Stop();
             UnloadAllBunldes();
 
             _request = null;

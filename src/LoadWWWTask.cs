@@ -73,6 +73,9 @@ namespace Base
                             _result.ResponseCode = -1;
                             _callback(_result);
                         }
+
+                        _www.Dispose();
+                        _www = null;
                     }
                     else
                     {

@@ -14,17 +14,17 @@ namespace Base
 
         public void RegisterData(Data data)
         {
-            // A duplicate id is reported through Framework.ErrorLogger and ignored, so the
-            // existing data stays registered.
-            if (_dataMap.ContainsKey(data.Id)) {
-                Framework.ErrorLogger(
-                    "[Model] There is already has the data : " + data.Id
-                    );
-                return;
-            }
-
             lock (_syncRoot)
             {
+                // A duplicate id is reported through Framework.ErrorLogger and ignored, so the
+                // existing data stays registered.
+                if (_dataMap.ContainsKey(data.Id)) {
+                    Framework.ErrorLogger(
+                        "[Model] There is already has the data : " + data.Id
+                        );
+                    return;
+                }
+
                 _dataMap[data.Id] = data;
             }
             // Runs after the insert, so GetData already finds this object during OnRegister.

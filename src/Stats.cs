@@ -423,7 +423,7 @@ namespace Base
         {
             lock (_syncRoot)
             {
-                string time = DateTime.Now.ToString("MM-dd HH:mm:fff");
+                string time = DateTime.Now.ToString("MM-dd HH:mm:ss.fff");
                 Log log = new Log(level, time, region, info, stackTrace);
 
                 while (logQueue.Count >= LOG_MAX_COUNT)

@@ -91,6 +91,7 @@ namespace Base
                     _curTask = null;
                     _completedCount++;
                     Request.Progress = _completedCount / _totalCount;
+                    Request.IsDone = _tasks.Count == 0;
                 }
                 else
                 {

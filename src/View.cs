@@ -57,9 +57,10 @@ namespace Base
 				{
 					if (_notifyMap [dataID] != null) 
 					{
-						for(int i = 0; i < _notifyMap[dataID].Count; ++i)
+						var notifyMediators = _notifyMap[dataID].ToArray();
+						for(int i = 0; i < notifyMediators.Length; ++i)
 						{
-							var notifyMediator = _notifyMap[dataID][i];
+							var notifyMediator = notifyMediators[i];
 							if(notifyMediator != null) 
 								notifyMediator.OnNotified(dataID);
 						}

@@ -61,6 +61,11 @@ namespace Base.Tests
             Assert.Equal("icon", Assert.IsType<TextAsset>(results[1].Obj).text);
             Assert.Equal(1, results[2].ResponseCode);
             Assert.Null(results[2].Obj);
+
+            File.Delete(Path.Combine(Sample.Streaming, "asset", "shared"));
+            Core.AssetMgr.LoadBundleAsync(AssetPriorityLevel.High, "ui/hero/hero", r => results.Add(r), null);
+            Sample.Pump(() => results.Count == 4);
+            Assert.Equal("hero", Assert.IsType<GameObject>(results[3].Obj).name);
         }
 
         [Fact]
@@ -70,7 +75,9 @@ namespace Base.Tests
             var results = new List<LoadSceneResult>();
             Core.AssetMgr.LoadSceneAsync("scenes/town/town", false, r => results.Add(r), null);
             Core.AssetMgr.LoadSceneAsync("scenes/cave/cave", true, r => results.Add(r), null);
-            Sample.Pump(() => results.Count == 2);
+            Core.AssetMgr.LoadSceneAsync("scenes/gone/gone", true, r => results.Add(r), null);
+            Sample.Pump(() => results.Count == 3);
+            Assert.Equal(("gone", 1), (results[2].SceneName, results[2].ResponseCode));
 
             Assert.Equal(("town", 0), (results[0].SceneName, results[0].ResponseCode));
             Assert.Equal("cave", results[1].SceneName);

@@ -9,13 +9,19 @@ namespace Base.Tests
     class Counter : Mediator
     {
         public List<int> Notified = new List<int>();
+        public bool LeavesWhenNotified;
 
         public Counter(int id) : base(id)
         {
         }
 
         public override List<int> ObserveDataIDs() => new List<int> { 10, 11 };
-        public override void OnNotified(int dataID) => Notified.Add(dataID);
+        public override void OnNotified(int dataID)
+        {
+            Notified.Add(dataID);
+            if (LeavesWhenNotified)
+                Framework.View.UnregisterMediator(Id);
+        }
     }
 
     public class FrameworkTests
@@ -43,6 +49,15 @@ namespace Base.Tests
             new Data(11).Notify();
             Assert.Equal(new[] { 10, 11 }, observer.Notified);
             Assert.Equal(new[] { 10 }, other.Notified);
+
+            Framework.View.UnregisterMediator(1);
+            var leaver = new Counter(3) { LeavesWhenNotified = true };
+            Framework.View.RegisterMediator(leaver);
+            Framework.View.RegisterMediator(observer);
+            score.Notify();
+            score.Notify();
+            Assert.Equal(new[] { 10 }, leaver.Notified);
+            Assert.Equal(new[] { 10, 11, 10, 10 }, observer.Notified);
 
             Framework.Model.UnregisterData(10);
             Assert.Null(Framework.Model.GetData(10));

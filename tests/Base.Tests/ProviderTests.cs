@@ -71,6 +71,7 @@ namespace Base.Tests
         [Fact]
         public void ADSManagerRoutesCallsToTheRegisteredProvider()
         {
+            new ADSManager().StartRequest();
             var errors = new List<string>();
             Framework.ErrorLogEvent = errors.Add;
             var ads = new TestAds(1);

@@ -54,12 +54,12 @@ namespace Base.Tests
             tm.Update();
             tm.Update();
             Assert.Equal(0.5f, tm.Request.Progress);
-            Assert.False(tm.IsDone());
+            Assert.False(tm.IsDone() || tm.Request.IsDone);
             for (int i = 0; i < 8; i++)
                 tm.Update();
             Assert.Equal(new[] { "callback a", "start b", "start c", "start d" }, log);
             Assert.Equal(1f, tm.Request.Progress);
-            Assert.True(tm.IsDone());
+            Assert.True(tm.IsDone() && tm.Request.IsDone);
         }
 
         [Fact]
