@@ -82,8 +82,7 @@ namespace Base
                         var encryptedData = lwr.Www.bytes;
                         CreateBundleFromMemoryTask createBundleTask = new CreateBundleFromMemoryTask(lwr.Id, encryptedData, (CreateBundleResult cbr) =>
                         {
-                            var dependBundleTask = (cbr.AsyncState as LoadBundleSceneTask);
-                            dependBundleTask.OnDependBundleCreated(cbr.Bundle);
+                            (cbr.AsyncState as LoadBundleSceneTask).OnDependBundleCreated(cbr.Bundle);
                         }, task);
                         _taskMgr.AddTask(createBundleTask);
 
@@ -93,9 +92,9 @@ namespace Base
             }
 
             //load bundle
-            string url2 = (Utility.AppDataUrl + "asset/" + _bundleName).Trim();
+            string mainUrl = (Utility.AppDataUrl + "asset/" + _bundleName).Trim();
             // The asset name is this download's id and is carried over to the create task.
-            LoadWWWTask loadBundleTask2 = new LoadWWWTask(_assetName, url2, (LoadWWWResult lwr) =>
+            LoadWWWTask loadMainBundleTask = new LoadWWWTask(_assetName, mainUrl, (LoadWWWResult lwr) =>
             {
                 var task = lwr.AsyncState as LoadBundleSceneTask;
                 // A failed download ends the task through OnMainBundleCreated(null).
@@ -108,14 +107,13 @@ namespace Base
                 var encryptedData = lwr.Www.bytes;
                 CreateBundleFromMemoryTask createBundleTask = new CreateBundleFromMemoryTask(lwr.Id, encryptedData, (CreateBundleResult cbr) =>
                 {
-                    var mainBundleTask = (cbr.AsyncState as LoadBundleSceneTask);
-                    mainBundleTask.OnMainBundleCreated(cbr.Bundle);
+                    (cbr.AsyncState as LoadBundleSceneTask).OnMainBundleCreated(cbr.Bundle);
 
                 }, task);
                 _taskMgr.AddTask(createBundleTask);
 
             }, this);
-            _taskMgr.AddTask(loadBundleTask2);
+            _taskMgr.AddTask(loadMainBundleTask);
 
             _taskMgr.Start();
             // Sub-tasks are started before base.Start.
@@ -127,7 +125,7 @@ namespace Base
             // Stops the pending downloads and creations, then unloads any bundles created so far
             // without destroying what was loaded from them.
             _taskMgr.Stop();
-            UnloadAllBunldes();
+            UnloadAllBundles();
 
             _request = null;
 
@@ -156,7 +154,7 @@ namespace Base
                     }
 
                     // The scene has finished loading by now, so its bundles can be unloaded.
-                    UnloadAllBunldes();
+                    UnloadAllBundles();
                 }
                 else
                 {
@@ -194,7 +192,7 @@ namespace Base
                     _callback(_result);
                 }
 
-                UnloadAllBunldes();
+                UnloadAllBundles();
                 return;
             }
 
@@ -203,7 +201,7 @@ namespace Base
             _request = SceneManager.LoadSceneAsync(_assetName, sceneMode);
         }
 
-        private void UnloadAllBunldes()
+        private void UnloadAllBundles()
         {
             if (_mainBundle != null)
             {

@@ -95,8 +95,7 @@ namespace Base
                         var encryptedData = lwr.Www.bytes;
                         var createBundleTask = new CreateBundleFromMemoryTask(lwr.Id, encryptedData, (CreateBundleResult cbr) =>
                         {
-                            var dependBundleTask = (cbr.AsyncState as LoadBundleTask);
-                            dependBundleTask.OnDependBundleCreated(cbr.Bundle);
+                            (cbr.AsyncState as LoadBundleTask).OnDependBundleCreated(cbr.Bundle);
                         }, task);
                         // Added to the same private manager from inside the download callback, so
                         // creation follows the download within this task.
@@ -107,9 +106,9 @@ namespace Base
                 }
             }
 
-            string url2 = (Utility.AppDataUrl + "asset/" + _bundleName).Trim();
+            string mainUrl = (Utility.AppDataUrl + "asset/" + _bundleName).Trim();
             // The asset name serves as this download's id and is carried over to the create task.
-            LoadWWWTask loadBundleTask2 = new LoadWWWTask(_assetName, url2, (LoadWWWResult lwr) =>
+            LoadWWWTask loadMainBundleTask = new LoadWWWTask(_assetName, mainUrl, (LoadWWWResult lwr) =>
             {
                 var task = lwr.AsyncState as LoadBundleTask;
                 // Www is set only on a successful download, so a null here ends the task through
@@ -130,7 +129,7 @@ namespace Base
                 }
 
             }, this);
-            _taskMgr.AddTask(loadBundleTask2);
+            _taskMgr.AddTask(loadMainBundleTask);
             // The manager starts only after every download is queued, and base.Start runs last.
             _taskMgr.Start();
 
@@ -142,7 +141,7 @@ namespace Base
             // Stops the pending downloads and creations, then releases any bundles created so far;
             // Unload(false) leaves objects already loaded from them alive.
             _taskMgr.Stop();
-            UnloadAllBunldes();
+            UnloadAllBundles();
 
             _request = null;
             base.Stop();
@@ -173,7 +172,7 @@ namespace Base
                         _callback(_result);
                     }
 
-                    UnloadAllBunldes();
+                    UnloadAllBundles();
                 }
                 else
                 {
@@ -218,11 +217,11 @@ namespace Base
                     _callback(_result);
                 }
 
-                UnloadAllBunldes();
+                UnloadAllBundles();
             }
         }
 
-        private void UnloadAllBunldes()
+        private void UnloadAllBundles()
         {
             if (_mainBundle != null)
             {
