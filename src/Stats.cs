@@ -30,7 +30,7 @@ namespace Base
         int quality2_width_4x3 = 1920;
         int quality2_height_4x3 = 1440;
 
-        const float KB_SIZE = 1048576;
+        const float MB_SIZE = 1048576;
 
         bool showStatistics = false;
 		bool showConsole = false;
@@ -70,14 +70,14 @@ namespace Base
             
             if (Application.platform == RuntimePlatform.WindowsEditor)
             {
-                statistics += "\n Total Reserved Memory : " + Profiler.GetTotalReservedMemoryLong() / KB_SIZE + " MB"
-			                + "\n Total Allocated Memory: " + Profiler.GetTotalAllocatedMemoryLong() / KB_SIZE + " MB"
-			                + "\n Mono Heap Size : " + Profiler.GetMonoHeapSizeLong() / KB_SIZE + " MB" 
-                    		+ "\n Mono Used Size : " + Profiler.GetMonoUsedSizeLong() / KB_SIZE + " MB";
+                statistics += "\n Total Reserved Memory : " + Profiler.GetTotalReservedMemoryLong() / MB_SIZE + " MB"
+			                + "\n Total Allocated Memory: " + Profiler.GetTotalAllocatedMemoryLong() / MB_SIZE + " MB"
+			                + "\n Mono Heap Size : " + Profiler.GetMonoHeapSizeLong() / MB_SIZE + " MB" 
+                    		+ "\n Mono Used Size : " + Profiler.GetMonoUsedSizeLong() / MB_SIZE + " MB";
             }
             else
             {
-                statistics += "\n Memory : " + (float)(Profiler.GetTotalAllocatedMemory() / KB_SIZE) + " MB";
+                statistics += "\n Memory : " + Profiler.GetTotalAllocatedMemory() / MB_SIZE + " MB";
             }
 
             int quality = QualitySettings.GetQualityLevel();
