@@ -15,20 +15,20 @@ namespace Base
 
 			List<List<string>> mCSV = new List<List<string>>();
 			string[] arrayLine = content.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
-			int line = 0;
+			int columnCount = 0;
 			for (int i = 0; i < arrayLine.Length; ++i)
 			{
 				List<string> list = new List<string>();
 				string[] arraydata = arrayLine[i].Split(',');
 				if (i == 0)
 				{
-					line = arraydata.Length;
+					columnCount = arraydata.Length;
 				}
 				for (int j = 0; j < arraydata.Length; ++j)
 				{
 					list.Add(arraydata[j]);
 				}
-				if (list.Count == line)
+				if (list.Count == columnCount)
 					mCSV.Add(list);
 			}
 
@@ -60,20 +60,20 @@ namespace Base
 
 			List<List<string>> mCSV = new List<List<string>>();
 			string[] arrayLine = content.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
-			int line = 0;
+			int columnCount = 0;
 			for (int i = 0; i < arrayLine.Length; ++i)
 			{
 				List<string> list = new List<string>();
 				string[] arraydata = arrayLine[i].Split(',');
 				if (i == 0)
 				{
-					line = arraydata.Length;
+					columnCount = arraydata.Length;
 				}
 				for (int j = 0; j < arraydata.Length; ++j)
 				{
 					list.Add(arraydata[j]);
 				}
-				if (list.Count == line)
+				if (list.Count == columnCount)
 					mCSV.Add(list);
 			}
 
@@ -97,12 +97,12 @@ namespace Base
 
 			for (int i = 0; i < table.Count; ++i)
 			{
-				var column = table[i];
+				var row = table[i];
 				string line = "";
-				for (int j = 0; j < column.Count; ++j)
+				for (int j = 0; j < row.Count; ++j)
 				{
-					line += column[j];
-					if (j < column.Count - 1)
+					line += row[j];
+					if (j < row.Count - 1)
 						line += ",";
 				}
 				streamWriter.WriteLine(line);
