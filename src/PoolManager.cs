@@ -31,7 +31,7 @@ namespace Base
 			// second call are not used.
 			if (_availablePools.ContainsKey(dataName))
 			{
-				poolData = _availablePools[dataName] as PoolData;
+				poolData = _availablePools[dataName];
 				poolData.AppendObject(amount,onCompleted);
 			}
 			else
@@ -50,7 +50,7 @@ namespace Base
 			
 			if (_availablePools.ContainsKey(dataName))
 			{
-				poolData = _availablePools[dataName] as PoolData;
+				poolData = _availablePools[dataName];
 				poolData.AppendObject(amount,onCompleted);
 			}
 			else

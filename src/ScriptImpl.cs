@@ -30,10 +30,10 @@ namespace Base{
 				// Queued after every load PreLoadScript just added, so the task manager, which
 				// runs one task at a time in queue order, starts it only after each of those
 				// reports done.
-				var del_task = new CallbackTask((ar)=>{
+				var callbackTask = new CallbackTask((ar)=>{
 					onCompleted();
 				}, this);
-				Core.TaskMgr.AddTask(del_task);
+				Core.TaskMgr.AddTask(callbackTask);
 			}, this);
 			Core.TaskMgr.AddTask(task);
         }

@@ -19,9 +19,9 @@ namespace Base
         private float _totalCount;
         private int _completedCount;
 
-        public void AddTask(Task act)
+        public void AddTask(Task task)
         {
-            _tasks.Enqueue(act);
+            _tasks.Enqueue(task);
         }
 
         public void ClearTasks()
